@@ -16,7 +16,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
         public CultureSelectionWindow()
         {
             InitializeComponent();
-            Title = Resources.Message_ComponentManager;
+            Title = Melradex.Software.Shared.Tools.Localisation.Properties.Resources.Message_ComponentManager;
 
             // create a list with all possible system cultures present
             List<CultureInfo> all = new List<CultureInfo>(CultureInfo.GetCultures(CultureTypes.SpecificCultures));

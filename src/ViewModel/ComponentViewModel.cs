@@ -11,6 +11,7 @@ using System.Windows.Media.Imaging;
 
 using Melradex.Software.Cad.ComponentManager.Ui.Wpf.Properties;
 using Melradex.Software.Shared.Tools.Localisation.Properties;
+using Resources = Melradex.Software.Shared.Tools.Localisation.Properties.Resources;
 #endregion
 
 namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
