@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Xml.Linq;
 
@@ -16,14 +17,11 @@ namespace Melradex.Software.Cad.ComponentManager
 
         public static Config Load()
         {
-            string folder = Path.GetDirectoryName(typeof(Config).Assembly.Location);
+            // CodeBase, not Location: a host that shadow-copies the assembly leaves Config.xml behind.
+            string folder = Path.GetDirectoryName(new Uri(typeof(Config).Assembly.CodeBase).LocalPath);
             XDocument document = XDocument.Load(Path.Combine(folder, "Config.xml"));
-            DirectoryInfo libraryPath = new DirectoryInfo(Path.Combine(folder, (string)document.Root.Element("LibraryPath")));
-            if (!libraryPath.Exists)
-            {
-                libraryPath.Create();
-            }
-            return new Config { LibraryPath = libraryPath };
+            // CreateDirectory makes the folder only where it is missing.
+            return new Config { LibraryPath = Directory.CreateDirectory(Path.Combine(folder, (string)document.Root.Element("LibraryPath"))) };
         }
     }
 }
