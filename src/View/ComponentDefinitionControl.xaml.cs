@@ -217,6 +217,8 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
             // A ContextMenu is not part of the visual tree and does not inherit DataContext, so it
             // is passed on by hand.
             cmParameter.DataContext = outerGrid.DataContext;
+            cmComponents.DataContext = outerGrid.DataContext;
+            cmCultures.DataContext = outerGrid.DataContext;
 
          }
       }
