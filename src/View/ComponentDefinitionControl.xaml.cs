@@ -140,7 +140,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
             }
             else
             {
-               (DataContext as ComponentDefinitionViewModel).SaveDefinitionCommand.Execute(null);
+               (outerGrid.DataContext as ComponentDefinitionViewModel).SaveDefinitionCommand.Execute(null);
                e.Handled = true;
             }
    

@@ -526,7 +526,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
                     // Components and _model.Components are kept in parallel, one entry each per
                     // added file.
                     Components.Add(new SelectableFileInfo(file));
-                    _model.Components.Add(new ComponentDoc(file, new Guid().ToString()));
+                    _model.Components.Add(new ComponentDoc(file, Guid.NewGuid().ToString()));
                     OnPropertyChanged("Components");
                     CollectionViewSource.GetDefaultView(Components).Refresh();
                 }

@@ -22,12 +22,10 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
             }
         }
 
-        public void Dispose()
-        {
-            OnDispose();
-        }
-
-        protected virtual void OnDispose()
+        /// <summary>
+        /// The view models hold nothing to release; one that does overrides this.
+        /// </summary>
+        public virtual void Dispose()
         {
         }
     }

@@ -74,10 +74,8 @@ namespace Melradex.Software.Cad.ComponentManager
         /// </summary>
         public void SaveDefinition()
         {
-            if (!TemplateDirectory.Exists)
-            {
-                TemplateDirectory.Create();
-            }
+            // Create does nothing where the folder exists.
+            TemplateDirectory.Create();
             XElement documents = new XElement("Documents");
             foreach (ComponentDoc document in Components)
             {

@@ -57,10 +57,5 @@ namespace Melradex.Software.Cad.ComponentManager
             }
             return Default;
         }
-
-        public override string ToString()
-        {
-            return ToString(ActiveCulture);
-        }
     }
 }
