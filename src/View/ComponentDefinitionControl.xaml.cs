@@ -80,7 +80,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
 
       /// <summary>
       /// Attached to the icon group box. The data context may be a single definition or the tree,
-      /// whose selected definition is used.
+      /// whose selected definition is used; with none selected, the click does nothing.
       /// </summary>
       private void meIcon_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
       {
@@ -90,7 +90,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
             tbClick1.Visibility = Visibility.Hidden;
          }
 
-         if (DataContext is ComponentTreeViewModel)
+         if (DataContext is ComponentTreeViewModel && (DataContext as ComponentTreeViewModel).SelectedComponentDefinition != null)
          {
             (DataContext as ComponentTreeViewModel).SelectedComponentDefinition.ChooseIconCommand.Execute(null);
             tbClick1.Visibility = Visibility.Hidden;
@@ -108,7 +108,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
             tbClick2.Visibility = Visibility.Hidden;
          }
 
-         if (DataContext is ComponentTreeViewModel)
+         if (DataContext is ComponentTreeViewModel && (DataContext as ComponentTreeViewModel).SelectedComponentDefinition != null)
          {
             (DataContext as ComponentTreeViewModel).SelectedComponentDefinition.ChooseDetailPictureCommand.Execute(null);
             tbClick2.Visibility = Visibility.Hidden;
@@ -140,7 +140,9 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
             }
             else
             {
-               (outerGrid.DataContext as ComponentDefinitionViewModel).SaveDefinitionCommand.Execute(null);
+               // In a tree window nothing may be selected yet, and then there is nothing to save.
+               if (outerGrid.DataContext is ComponentDefinitionViewModel)
+                  (outerGrid.DataContext as ComponentDefinitionViewModel).SaveDefinitionCommand.Execute(null);
                e.Handled = true;
             }
    

@@ -53,7 +53,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
         public NewComponentDefinitionWindow(Component component)
             : this()
         {
-            ComponentViewModel viewModel = new ComponentViewModel(component);
+            ComponentDefinitionViewModel viewModel = new ComponentDefinitionViewModel(component.Definition);
             defineComponentTemplateControl.DataContext = viewModel;	
         }
 

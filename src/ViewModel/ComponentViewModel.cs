@@ -263,7 +263,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
             get
             {
                 if (_model.IsSheetMetalComponent)
-                    return Visibility.Collapsed;
+                    return Visibility.Visible;
 
                 return Visibility.Collapsed;
             }
