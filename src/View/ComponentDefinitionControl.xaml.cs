@@ -210,6 +210,11 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
          meIcon.Visibility = Visibility.Visible;
          meIcon.IsEnabled = true;
 
+         // The view model left behind stops reporting here, so one selected again is not listened
+         // to twice.
+         if (e.OldValue is ComponentDefinitionViewModel)
+            (e.OldValue as ComponentDefinitionViewModel).CloseMediaSourceEvent -= CloseMediaSourceEventListener;
+
          if (outerGrid.DataContext != null)
          {
             (outerGrid.DataContext as ComponentDefinitionViewModel).HandleMode = HandleMode;

@@ -405,7 +405,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
                 }
                 else
                 {
-                    dialog.InitialDirectory = Path.GetDirectoryName(IconUri.ToString());
+                    dialog.InitialDirectory = Path.GetDirectoryName(IconUri.LocalPath);
                 }
 
                 dialog.Filter = Melradex.Software.Shared.Tools.Localisation.Properties.Resources.Message_Video_files + " (*.avi; *.wmv)|*.avi;*wmv|" +
@@ -456,7 +456,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
                 }
                 else
                 {
-                    dialog.InitialDirectory = Path.GetDirectoryName(DetailPicture.UriSource.AbsolutePath);
+                    dialog.InitialDirectory = Path.GetDirectoryName(DetailPicture.UriSource.LocalPath);
                 }
 
                 dialog.Filter = Melradex.Software.Shared.Tools.Localisation.Properties.Resources.Message_Image_files +
@@ -508,7 +508,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
                 }
                 else
                 {
-                    dialog.InitialDirectory = Path.GetDirectoryName(XmlFile.ToString());
+                    dialog.InitialDirectory = Path.GetDirectoryName(_model.XmlFile.FullName);
                 }
 
                 dialog.Filter = Melradex.Software.Shared.Tools.Localisation.Properties.Resources.Message_SolidWorks_documents +

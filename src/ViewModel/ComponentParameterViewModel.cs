@@ -390,24 +390,24 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
         {
             get
             {              
-                // Each later non-empty message replaces the earlier one. Only the last of value,
-                // min, max and unit is returned, prefixed with "\r\n", or "" if none is set.
+                // Every non-empty message of value, min, max and unit is appended in that order,
+                // each prefixed with "\r\n", or "" if none is set.
                 string errorMessage = "";
                 if (!String.IsNullOrEmpty(this._valueInputErrorMessage))
                 {
-                    errorMessage = "\r\n" + _valueInputErrorMessage;
+                    errorMessage += "\r\n" + _valueInputErrorMessage;
                 }
                 if (!String.IsNullOrEmpty(this._minValueInputErrorMessage))
                 {
-                    errorMessage = "\r\n" + this._minValueInputErrorMessage;
+                    errorMessage += "\r\n" + this._minValueInputErrorMessage;
                 }
                 if (!String.IsNullOrEmpty(this._maxValueInputErrorMessage))
                 {
-                    errorMessage = "\r\n" + this._maxValueInputErrorMessage;
+                    errorMessage += "\r\n" + this._maxValueInputErrorMessage;
                 }
                 if (!String.IsNullOrEmpty(this._unitInputErrorMessage))
                 {
-                    errorMessage = "\r\n" + this._unitInputErrorMessage;
+                    errorMessage += "\r\n" + this._unitInputErrorMessage;
                 }
                 return errorMessage;
             }
