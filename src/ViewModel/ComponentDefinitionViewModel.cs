@@ -23,7 +23,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
         /// parameters share an Id, only the first is kept. CheckInput uses it to find parameters
         /// added later.
         /// </summary>
-        private Dictionary<string, ComponentParameter> _modelParemeters;
+        private Dictionary<string, ComponentParameter> _modelParameters;
 
         public event EventHandler<EventArgs<ComponentDefinition>> OkNotifyEvent;
         public event EventHandler CancelNotifyEvent;
@@ -301,13 +301,13 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
             }
 
             _parameters = new List<ComponentParameterViewModel>();
-            _modelParemeters = new Dictionary<string, ComponentParameter>();
+            _modelParameters = new Dictionary<string, ComponentParameter>();
             foreach (var parameter in _model.Parameters)
             {
                 _parameters.Add(new ComponentParameterViewModel(parameter));
-                if (!_modelParemeters.ContainsKey(parameter.Id))
+                if (!_modelParameters.ContainsKey(parameter.Id))
                 {
-                    _modelParemeters.Add(parameter.Id, parameter);
+                    _modelParameters.Add(parameter.Id, parameter);
                 }
             }
 
@@ -985,7 +985,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
                 {
                     // Lists parameters whose Id was not in the snapshot taken in the constructor,
                     // which means they were added in this session.
-                    if (!_modelParemeters.ContainsKey(parameter.Id))
+                    if (!_modelParameters.ContainsKey(parameter.Id))
                     {
                         message = message + "\n\r - " + parameter.Id;
                     }

@@ -272,17 +272,17 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
             set 
             {
                 this._minValueInputErrorMessage = ""; // resetting the error info
-                string valueCS = value.Trim();
+                string trimmedValue = value.Trim();
                 // After trimming, a bare "-" clears the limit by storing NaN, the same marker the
                 // getter shows as "-".
-                if (valueCS.Equals("-"))
+                if (trimmedValue.Equals("-"))
                 {
                     this._model.Value.MinValue = double.NaN;
                     return;
                 }
                 double doubleValue;
                 // try to parse with the current UI culture first, then with the en-US culture
-                if (double.TryParse(valueCS, NumberStyles.Float, CultureInfo.CurrentUICulture, out doubleValue))
+                if (double.TryParse(trimmedValue, NumberStyles.Float, CultureInfo.CurrentUICulture, out doubleValue))
                 {
                     this._model.Value.MinValue = doubleValue;
                     return;
@@ -290,7 +290,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
                 // The fallback accepts a point decimal under a comma-decimal UI culture: "2.5"
                 // fails under de-DE and parses as 2.5 under en-US. "2,5" under an en-US UI fails
                 // both times, because NumberStyles.Float does not allow group separators.
-                if (double.TryParse(valueCS, NumberStyles.Float, new CultureInfo("en-US"), out doubleValue))
+                if (double.TryParse(trimmedValue, NumberStyles.Float, new CultureInfo("en-US"), out doubleValue))
                 {
                     this._model.Value.MinValue = doubleValue;
                     return;
@@ -317,21 +317,21 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
             set 
             {
                 this._maxValueInputErrorMessage = ""; // resetting the error info
-                string valueCS = value.Trim();
+                string trimmedValue = value.Trim();
                 // Same rule as for the minimum: a bare "-" removes the limit.
-                if (valueCS.Equals("-"))
+                if (trimmedValue.Equals("-"))
                 {
                     this._model.Value.MaxValue = double.NaN;
                     return;
                 }
                 double doubleValue;
                 // try to parse with the current UI culture first, then with the en-US culture
-                if (double.TryParse(valueCS, NumberStyles.Float, CultureInfo.CurrentUICulture, out doubleValue))
+                if (double.TryParse(trimmedValue, NumberStyles.Float, CultureInfo.CurrentUICulture, out doubleValue))
                 {
                     this._model.Value.MaxValue = doubleValue;
                     return;
                 }
-                if (double.TryParse(valueCS, NumberStyles.Float, new CultureInfo("en-US"), out doubleValue))
+                if (double.TryParse(trimmedValue, NumberStyles.Float, new CultureInfo("en-US"), out doubleValue))
                 {
                     this._model.Value.MaxValue = doubleValue;
                     return;

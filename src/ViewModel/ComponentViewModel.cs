@@ -437,10 +437,9 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
 
             set
             {
-                // changed holds the previous value, not a flag.
-                bool changed = _isSelected;
+                bool wasSelected = _isSelected;
                 _isSelected = value;
-                if (value != changed)
+                if (value != wasSelected)
                 {
                     if (OnSelectionChangedEvent != null)
                     {
