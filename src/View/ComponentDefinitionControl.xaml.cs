@@ -53,10 +53,10 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
                btnSave.IsEnabled = false; 
                btnRemove.Visibility = Visibility.Visible;
                btnRemove.IsEnabled = true;
-               tbClick1.Visibility = Visibility.Hidden;
-               tbClick1.IsEnabled = false;
-               tbClick2.Visibility = Visibility.Hidden;
-               tbClick2.IsEnabled = false;
+               tbClickIcon.Visibility = Visibility.Hidden;
+               tbClickIcon.IsEnabled = false;
+               tbClickDetailPicture.Visibility = Visibility.Hidden;
+               tbClickDetailPicture.IsEnabled = false;
             }
             else
             {
@@ -64,10 +64,10 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
                btnSave.IsEnabled = true;
                btnRemove.Visibility = Visibility.Collapsed;
                btnRemove.IsEnabled = false;
-               tbClick1.Visibility = Visibility.Visible;
-               tbClick1.IsEnabled = true;
-               tbClick2.Visibility = Visibility.Visible;
-               tbClick2.IsEnabled = true;
+               tbClickIcon.Visibility = Visibility.Visible;
+               tbClickIcon.IsEnabled = true;
+               tbClickDetailPicture.Visibility = Visibility.Visible;
+               tbClickDetailPicture.IsEnabled = true;
             }
          }
       }
@@ -87,13 +87,13 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
          if (DataContext is ComponentDefinitionViewModel)
          {
             (DataContext as ComponentDefinitionViewModel).ChooseIconCommand.Execute(null);
-            tbClick1.Visibility = Visibility.Hidden;
+            tbClickIcon.Visibility = Visibility.Hidden;
          }
 
          if (DataContext is ComponentTreeViewModel && (DataContext as ComponentTreeViewModel).SelectedComponentDefinition != null)
          {
             (DataContext as ComponentTreeViewModel).SelectedComponentDefinition.ChooseIconCommand.Execute(null);
-            tbClick1.Visibility = Visibility.Hidden;
+            tbClickIcon.Visibility = Visibility.Hidden;
          }
       }
 
@@ -105,13 +105,13 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
          if (DataContext is ComponentDefinitionViewModel)
          {
             (DataContext as ComponentDefinitionViewModel).ChooseDetailPictureCommand.Execute(null);
-            tbClick2.Visibility = Visibility.Hidden;
+            tbClickDetailPicture.Visibility = Visibility.Hidden;
          }
 
          if (DataContext is ComponentTreeViewModel && (DataContext as ComponentTreeViewModel).SelectedComponentDefinition != null)
          {
             (DataContext as ComponentTreeViewModel).SelectedComponentDefinition.ChooseDetailPictureCommand.Execute(null);
-            tbClick2.Visibility = Visibility.Hidden;
+            tbClickDetailPicture.Visibility = Visibility.Hidden;
          }
 
       }
