@@ -12,7 +12,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf
             : this(ok_handler, cancel_handler, null, ownerWindow) { }
 
         public CreateComponentCommand(EventHandler<EventArgs<Component>> ok_handler, EventHandler cancel_handler, EventHandler help_handler, IntPtr ownerWindow) :
-            base(ok_handler, cancel_handler, new Melradex.Software.Cad.ComponentManager.Ui.Wpf.View.NewComponentWindow(), ownerWindow)
+            base(ok_handler, cancel_handler, new NewComponentWindow(), ownerWindow)
         {
             _viewModel = new ComponentTreeViewModel();
             // The view model raises OK and cancel itself, so it gets the same handlers.

@@ -42,7 +42,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf
       _window.Closed += CancelNotifyEventHandler;
       _window.DataContext = _viewModel;
 
-      ((_window as Ui.Wpf.View.NewComponentDefinitionWindow)).helpHandler = help_handler;
+      (_window as View.NewComponentDefinitionWindow).helpHandler = help_handler;
     }
 
     #endregion constructor

@@ -154,7 +154,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
          try
          {
             var me = sender as MediaElement;
-            var im = imIcon as Image;
+            var im = imIcon;
 
 
             if (me != null && me.IsEnabled)
@@ -196,7 +196,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
             }
 
          }
-         catch (Exception ex)
+         catch (Exception)
          {
          }
       }
@@ -266,7 +266,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.View
                (sender as TextBox).Text = (DataContext as ComponentDefinitionViewModel).TemplateDirectory;
             }
          }
-         catch (Exception ex)
+         catch (Exception)
          {
          }
       }

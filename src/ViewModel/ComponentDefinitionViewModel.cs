@@ -730,7 +730,7 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
                 {
                     if (cultureSelectionWindow.DialogResult.Value == true)
                     {
-                        CultureInfo newCulture = (cultureSelectionWindow.GetSelectedCulture());
+                        CultureInfo newCulture = cultureSelectionWindow.GetSelectedCulture();
                         if (newCulture != null)
                         {
                             // A new culture starts as a copy of each default text, so its fields
@@ -790,7 +790,6 @@ namespace Melradex.Software.Cad.ComponentManager.Ui.Wpf.ViewModel
                     OnPropertyChanged("SelectedCulture");
                     OnPropertyChanged("Cultures");
                     CollectionViewSource.GetDefaultView(Cultures).Refresh();
-                    CultureInfo.GetCultures(CultureTypes.SpecificCultures);
                 }
             }
             catch (Exception ex)
